@@ -32,11 +32,11 @@ namespace Lorbelio.WebControls
                 {
                     case "showgenus":
                         AjaxCallBack(new EventArgs(), eventArgument);
-                        break;
+                        return;
                     default: break;
                 }
             }
-            // The base handler still runs for every argument, including the custom ones.
+            // The base handler runs for every argument but the custom ones, which it cannot read.
             base.RaisePostBackEvent(eventArgument);
         }
 

@@ -30,7 +30,7 @@ namespace Lorbelio.Controls
                     case "showgenus":
                         {
                             AjaxCallBack(new EventArgs(), eventArgument);
-                        } break;
+                        } return;
                     default: break;
 
                 }

@@ -1,0 +1,96 @@
+using System;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using Xunit;
+
+namespace Lorbelio.Tests
+{
+    public class GetThumImagesTests
+    {
+        static string Temp(string extension)
+        {
+            return Path.Combine(Path.GetTempPath(), Guid.NewGuid() + extension);
+        }
+
+        static string RedPicture(int width, int height)
+        {
+            string path = Temp(".png");
+            using (var bitmap = new Bitmap(width, height))
+            {
+                Graphics.FromImage(bitmap).Clear(Color.Red);
+                bitmap.Save(path, ImageFormat.Png);
+            }
+            return path;
+        }
+
+        static void AssertFittedAndCentred(string saved, ImageFormat format)
+        {
+            using (var thumb = new Bitmap(saved))
+            {
+                Assert.Equal(format, thumb.RawFormat);
+                Assert.Equal(new Size(100, 100), thumb.Size);
+                Assert.True(thumb.GetPixel(50, 50).R > 200 && thumb.GetPixel(50, 50).G < 60);
+                Assert.True(thumb.GetPixel(50, 10).G > 200);
+                Assert.True(thumb.GetPixel(50, 90).G > 200);
+            }
+        }
+
+        [Fact]
+        public void FileIsFittedInsideTheBoxCentredOnWhite()
+        {
+            string source = RedPicture(200, 100);
+            string saved = Temp(".png");
+            Lorbelio.Base.GetThumImages.GetThumImagesFromFile(100, 100, source, saved);
+            AssertFittedAndCentred(saved, ImageFormat.Png);
+
+            var controls = new Lorbelio.Controls.GetThumImages { Width = 100, Height = 100, ImgUrl = source, SaveName = saved };
+            controls.DrawingThemeFromFile();
+            AssertFittedAndCentred(saved, ImageFormat.Png);
+        }
+
+        [Theory]
+        [InlineData(typeof(Lorbelio.Base.GetThumImages))]
+        [InlineData(typeof(Lorbelio.Controls.GetThumImages))]
+        public void StreamIsFittedAndSavedAsJpegForAnUnknownExtension(Type getThumImages)
+        {
+            string saved = Temp(".thumb");
+            dynamic thumbs = Activator.CreateInstance(getThumImages);
+            thumbs.Width = 100;
+            thumbs.Height = 100;
+            thumbs.SaveName = saved;
+            thumbs.ImgStream = File.OpenRead(RedPicture(200, 100));
+            thumbs.DrawingThemeFromIoStream();
+            AssertFittedAndCentred(saved, ImageFormat.Jpeg);
+        }
+
+        [Theory]
+        [InlineData(typeof(Lorbelio.Base.GetThumImages))]
+        [InlineData(typeof(Lorbelio.Controls.GetThumImages))]
+        public void ZeroSideFollowsTheOtherAndDoesNotEnlarge(Type getThumImages)
+        {
+            string source = RedPicture(200, 100);
+            string saved = Temp(".png");
+            dynamic thumbs = Activator.CreateInstance(getThumImages);
+            thumbs.ImgUrl = source;
+            thumbs.SaveName = saved;
+            thumbs.Height = 50;
+            thumbs.DrawingThemeFromFile();
+            using (var thumb = new Bitmap(saved))
+            {
+                Assert.Equal(new Size(100, 50), thumb.Size);
+            }
+
+            thumbs = Activator.CreateInstance(getThumImages);
+            thumbs.ImgUrl = source;
+            thumbs.SaveName = saved;
+            thumbs.Width = 400;
+            thumbs.DrawingThemeFromFile();
+            using (var thumb = new Bitmap(saved))
+            {
+                Assert.Equal(new Size(200, 100), thumb.Size);
+                Assert.True(thumb.GetPixel(100, 5).G < 60);
+            }
+        }
+    }
+}

@@ -1,0 +1,66 @@
+using System;
+using System.Diagnostics;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using Lorbelio.WebControls;
+using Xunit;
+
+namespace Lorbelio.Tests
+{
+    public class HtmlAnalysisTests
+    {
+        static HtmlAnalysis Analyse(string contentType, byte[] body)
+        {
+            var free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            int port = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            var listener = new HttpListener();
+            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            listener.Start();
+            listener.BeginGetContext(ar =>
+            {
+                var response = listener.EndGetContext(ar).Response;
+                response.ContentType = contentType;
+                response.OutputStream.Write(body, 0, body.Length);
+                response.Close();
+            }, null);
+
+            var analysis = new HtmlAnalysis();
+            analysis.RequestUrl = "http://127.0.0.1:" + port + "/";
+            analysis.BeginGetHtml();
+            var wait = Stopwatch.StartNew();
+            while (analysis.WrokStatus != HtmlAnalysis.Status.finish && wait.Elapsed.TotalSeconds < 20)
+            {
+                Thread.Sleep(50);
+            }
+            listener.Close();
+            Assert.Equal(HtmlAnalysis.Status.finish, analysis.WrokStatus);
+            return analysis;
+        }
+
+        [Fact]
+        public void TitleAndMetaComeFromThePage()
+        {
+            string page = "<html><head><title> Lorbelio page </title>"
+                + "<meta name=\"keywords\" content=\"docx,pager\" />"
+                + "<meta name=\"description\" content=\"Web Forms parts\" /></head><body></body></html>";
+            HtmlAnalysis analysis = Analyse("text/html; charset=utf-8", Encoding.UTF8.GetBytes(page));
+            Assert.Equal("Lorbelio page", analysis.Title);
+            Assert.Equal("docx,pager", analysis.KeyWords);
+            Assert.Equal("Web Forms parts", analysis.Description);
+        }
+
+        [Fact]
+        public void Iso88591BodyIsReadAsGb2312AndMissingMetaIsDots()
+        {
+            byte[] page = Encoding.GetEncoding("GB2312").GetBytes("<html><head><title>文档</title></head></html>");
+            HtmlAnalysis analysis = Analyse("text/html; charset=ISO-8859-1", page);
+            Assert.Equal("文档", analysis.Title);
+            Assert.Equal("......", analysis.KeyWords);
+            Assert.Equal("......", analysis.Description);
+        }
+    }
+}
