@@ -32,10 +32,14 @@ namespace Lorbelio.Tests
                     + (m.Groups[2].Value.Contains("background-color:#0099FF") ? "*" : "")));
         }
 
+        string Get(string path)
+        {
+            return new WebClient { Encoding = Encoding.UTF8 }.DownloadString(site.Url + path);
+        }
+
         string Post(string target, string argument)
         {
-            var client = new WebClient { Encoding = Encoding.UTF8 };
-            string page = client.DownloadString(site.Url + "/Default.aspx");
+            string page = Get("/Default.aspx");
             var form = new NameValueCollection();
             foreach (Match m in Regex.Matches(page, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]+\" value=\"([^\"]*)\""))
             {
@@ -43,13 +47,13 @@ namespace Lorbelio.Tests
             }
             form["__EVENTTARGET"] = target;
             form["__EVENTARGUMENT"] = argument;
-            return Element(Encoding.UTF8.GetString(client.UploadValues(site.Url + "/Default.aspx", form)), "p", "AjaxPostBack");
+            return Element(Encoding.UTF8.GetString(new WebClient().UploadValues(site.Url + "/Default.aspx", form)), "p", "AjaxPostBack");
         }
 
         [Fact]
         public void EachDocxToWebRendersTheTextAndAPictureLink()
         {
-            string page = new WebClient { Encoding = Encoding.UTF8 }.DownloadString(site.Url + "/Default.aspx");
+            string page = Get("/Default.aspx");
             foreach (string id in new[] { "DocxToWeb", "WebControls", "Controls" })
             {
                 string docx = Element(page, "div", id);
@@ -76,7 +80,7 @@ namespace Lorbelio.Tests
         [Fact]
         public void PagersLinkTenPagesAroundTheCurrentOne()
         {
-            string page = new WebClient { Encoding = Encoding.UTF8 }.DownloadString(site.Url + "/Default.aspx");
+            string page = Get("/Default.aspx");
             Assert.Equal("Last:30 PageUp:13 17 16 15 14 13 12* 11 10 9 8 PageDown:11 First:1", Links(Element(page, "span", "WebControlsPager")));
             Assert.Equal("第一页:1 8 9 10 11 12* 13 14 15 16 17 末页:30", Links(Element(page, "span", "ControlsPager")));
             Assert.Equal("", Element(page, "span", "OnePagePager"));
@@ -85,7 +89,7 @@ namespace Lorbelio.Tests
         [Fact]
         public void MasterPageSetsTitleAndMetaFromViewData()
         {
-            string page = new WebClient { Encoding = Encoding.UTF8 }.DownloadString(site.Url + "/Home/Index");
+            string page = Get("/Home/Index");
             Assert.Matches(@"<title>\s*Lorbelio MVC\s*</title>", page);
             Assert.Contains("<meta name=\"KeyWords\" content=\"Lorbelio,MVC\"", page);
             Assert.Contains("<meta name=\"Description\" content=\"示例门户[lorbelio.example]", page);

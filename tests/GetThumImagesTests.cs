@@ -36,6 +36,18 @@ namespace Lorbelio.Tests
             }
         }
 
+        static string FromFile(Type getThumImages, string source, int width, int height)
+        {
+            string saved = Temp(".png");
+            dynamic thumbs = Activator.CreateInstance(getThumImages);
+            thumbs.Width = width;
+            thumbs.Height = height;
+            thumbs.ImgUrl = source;
+            thumbs.SaveName = saved;
+            thumbs.DrawingThemeFromFile();
+            return saved;
+        }
+
         [Fact]
         public void FileIsFittedInsideTheBoxCentredOnWhite()
         {
@@ -43,10 +55,7 @@ namespace Lorbelio.Tests
             string saved = Temp(".png");
             Lorbelio.Base.GetThumImages.GetThumImagesFromFile(100, 100, source, saved);
             AssertFittedAndCentred(saved, ImageFormat.Png);
-
-            var controls = new Lorbelio.Controls.GetThumImages { Width = 100, Height = 100, ImgUrl = source, SaveName = saved };
-            controls.DrawingThemeFromFile();
-            AssertFittedAndCentred(saved, ImageFormat.Png);
+            AssertFittedAndCentred(FromFile(typeof(Lorbelio.Controls.GetThumImages), source, 100, 100), ImageFormat.Png);
         }
 
         [Theory]
@@ -70,23 +79,11 @@ namespace Lorbelio.Tests
         public void ZeroSideFollowsTheOtherAndDoesNotEnlarge(Type getThumImages)
         {
             string source = RedPicture(200, 100);
-            string saved = Temp(".png");
-            dynamic thumbs = Activator.CreateInstance(getThumImages);
-            thumbs.ImgUrl = source;
-            thumbs.SaveName = saved;
-            thumbs.Height = 50;
-            thumbs.DrawingThemeFromFile();
-            using (var thumb = new Bitmap(saved))
+            using (var thumb = new Bitmap(FromFile(getThumImages, source, 0, 50)))
             {
                 Assert.Equal(new Size(100, 50), thumb.Size);
             }
-
-            thumbs = Activator.CreateInstance(getThumImages);
-            thumbs.ImgUrl = source;
-            thumbs.SaveName = saved;
-            thumbs.Width = 400;
-            thumbs.DrawingThemeFromFile();
-            using (var thumb = new Bitmap(saved))
+            using (var thumb = new Bitmap(FromFile(getThumImages, source, 400, 0)))
             {
                 Assert.Equal(new Size(200, 100), thumb.Size);
                 Assert.True(thumb.GetPixel(100, 5).G < 60);
