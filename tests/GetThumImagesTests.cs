@@ -76,6 +76,56 @@ namespace Lorbelio.Tests
         [Theory]
         [InlineData(typeof(Lorbelio.Base.GetThumImages))]
         [InlineData(typeof(Lorbelio.Controls.GetThumImages))]
+        public void WideSourceInAWideBoxIsShownWhole(Type getThumImages)
+        {
+            using (var thumb = new Bitmap(FromFile(getThumImages, RedPicture(400, 100), 200, 100)))
+            {
+                Assert.True(thumb.GetPixel(100, 10).G > 200 && thumb.GetPixel(100, 50).G < 60);
+            }
+            using (var thumb = new Bitmap(FromFile(getThumImages, RedPicture(180, 150), 200, 100)))
+            {
+                Assert.True(thumb.GetPixel(10, 50).G > 200 && thumb.GetPixel(100, 95).G < 60);
+            }
+            string saved = Temp(".png");
+            dynamic thumbs = Activator.CreateInstance(getThumImages);
+            thumbs.Width = 200;
+            thumbs.Height = 100;
+            thumbs.SaveName = saved;
+            thumbs.ImgStream = File.OpenRead(RedPicture(400, 100));
+            thumbs.DrawingThemeFromIoStream();
+            using (var thumb = new Bitmap(saved))
+            {
+                Assert.True(thumb.GetPixel(100, 10).G > 200);
+            }
+        }
+
+        [Fact]
+        public void ScaledPartKeepsTheSourceHeight()
+        {
+            string source = Temp(".png");
+            using (var bitmap = new Bitmap(50, 100))
+            {
+                Graphics.FromImage(bitmap).FillRectangle(Brushes.Blue, 0, 50, 50, 50);
+                bitmap.Save(source, ImageFormat.Png);
+            }
+            string saved = Temp(".png");
+            var thumbs = new Lorbelio.Base.GetThumImages();
+            thumbs.Width = 50;
+            thumbs.Height = 100;
+            thumbs.X = 0;
+            thumbs.Y = 0;
+            thumbs.ImgUrl = source;
+            thumbs.SaveName = saved;
+            thumbs.DrawingThemeFromFile(0.5f, 1);
+            using (var thumb = new Bitmap(saved))
+            {
+                Assert.True(thumb.GetPixel(25, 95).R < 60);
+            }
+        }
+
+        [Theory]
+        [InlineData(typeof(Lorbelio.Base.GetThumImages))]
+        [InlineData(typeof(Lorbelio.Controls.GetThumImages))]
         public void ZeroSideFollowsTheOtherAndDoesNotEnlarge(Type getThumImages)
         {
             string source = RedPicture(200, 100);

@@ -10,7 +10,21 @@ namespace Lorbelio.Tests
 {
     public class HtmlAnalysisTests
     {
-        static HtmlAnalysis Analyse(string contentType, byte[] body)
+        static HtmlAnalysis Analyse(string url)
+        {
+            var analysis = new HtmlAnalysis();
+            analysis.RequestUrl = url;
+            analysis.BeginGetHtml();
+            var wait = Stopwatch.StartNew();
+            while (analysis.WrokStatus != HtmlAnalysis.Status.finish && wait.Elapsed.TotalSeconds < 20)
+            {
+                Thread.Sleep(50);
+            }
+            Assert.Equal(HtmlAnalysis.Status.finish, analysis.WrokStatus);
+            return analysis;
+        }
+
+        static HtmlAnalysis Analyse(int status, string contentType, byte[] body)
         {
             int port = ExampleSite.FreePort();
             var listener = new HttpListener();
@@ -19,21 +33,14 @@ namespace Lorbelio.Tests
             listener.BeginGetContext(ar =>
             {
                 var response = listener.EndGetContext(ar).Response;
+                response.StatusCode = status;
                 response.ContentType = contentType;
                 response.OutputStream.Write(body, 0, body.Length);
                 response.Close();
             }, null);
 
-            var analysis = new HtmlAnalysis();
-            analysis.RequestUrl = "http://127.0.0.1:" + port + "/";
-            analysis.BeginGetHtml();
-            var wait = Stopwatch.StartNew();
-            while (analysis.WrokStatus != HtmlAnalysis.Status.finish && wait.Elapsed.TotalSeconds < 20)
-            {
-                Thread.Sleep(50);
-            }
+            HtmlAnalysis analysis = Analyse("http://127.0.0.1:" + port + "/");
             listener.Close();
-            Assert.Equal(HtmlAnalysis.Status.finish, analysis.WrokStatus);
             return analysis;
         }
 
@@ -43,20 +50,28 @@ namespace Lorbelio.Tests
             string page = "<html><head><title> Lorbelio page </title>"
                 + "<meta name=\"keywords\" content=\"docx,pager\" />"
                 + "<meta name=\"description\" content=\"Web Forms parts\" /></head><body></body></html>";
-            HtmlAnalysis analysis = Analyse("text/html; charset=utf-8", Encoding.UTF8.GetBytes(page));
+            HtmlAnalysis analysis = Analyse(200, "text/html; charset=utf-8", Encoding.UTF8.GetBytes(page));
             Assert.Equal("Lorbelio page", analysis.Title);
             Assert.Equal("docx,pager", analysis.KeyWords);
             Assert.Equal("Web Forms parts", analysis.Description);
         }
 
         [Fact]
-        public void Iso88591BodyIsReadAsGb2312AndMissingMetaIsDots()
+        public void Iso88591OrUnknownCharsetIsReadAsGb2312AndMissingMetaIsDots()
         {
             byte[] page = Encoding.GetEncoding("GB2312").GetBytes("<html><head><title>文档</title></head></html>");
-            HtmlAnalysis analysis = Analyse("text/html; charset=ISO-8859-1", page);
+            HtmlAnalysis analysis = Analyse(200, "text/html; charset=ISO-8859-1", page);
             Assert.Equal("文档", analysis.Title);
             Assert.Equal("......", analysis.KeyWords);
             Assert.Equal("......", analysis.Description);
+            Assert.Equal("文档", Analyse(200, "text/html; charset=x-unknown", page).Title);
+        }
+
+        [Fact]
+        public void AnErrorStatusOrARefusedConnectionFinishesWithNoTitle()
+        {
+            Assert.Null(Analyse(404, "text/html", Encoding.UTF8.GetBytes("<title>Not found</title>")).Title);
+            Assert.Null(Analyse("http://127.0.0.1:" + ExampleSite.FreePort() + "/").Title);
         }
     }
 }

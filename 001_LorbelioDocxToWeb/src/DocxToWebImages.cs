@@ -26,7 +26,9 @@ namespace Lorbelio.DocxToWeb
             var documentRels = XElement.Load(XmlReader.Create(baseStream.GetPartStream(new Uri("/word/_rels/document.xml.rels", UriKind.Relative))));
             var target = documentRels.Elements().Where(s => s.Attribute("Id").Value == rId).Select(s => s.Attribute("Target").Value).Single();
             context.Response.ContentType = "image/jpeg";
-            Image.FromStream(baseStream.GetPartStream(new Uri("/word/" + target, UriKind.Relative))).Save(context.Response.OutputStream, System.Drawing.Imaging.ImageFormat.Jpeg);
+            Image image = Image.FromStream(baseStream.GetPartStream(new Uri("/word/" + target, UriKind.Relative)));
+            image.Save(context.Response.OutputStream, System.Drawing.Imaging.ImageFormat.Jpeg);
+            image.Dispose();
             baseStream.Clsoe();
         }
     }

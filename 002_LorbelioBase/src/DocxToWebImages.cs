@@ -31,6 +31,7 @@ namespace Lorbelio.Base
             context.Response.ContentType = "image/jpeg";
             System.Drawing.Image image = System.Drawing.Image.FromStream(m_packageBase.GetPartStream(new Uri("/word/" + targetImageUrl, UriKind.Relative)));
             image.Save(context.Response.OutputStream, ImageFormat.Jpeg);
+            image.Dispose();
             m_packageBase.Clsoe();
         }
     }

@@ -97,9 +97,9 @@ namespace Lorbelio.Base
 
             float newWith;
             float newHeight;
-            if (imgSource.Width >= width && imgSource.Width >= imgSource.Height)
+            if ((imgSource.Width >= width || imgSource.Height >= height) && imgSource.Width >= imgSource.Height)
             {
-                if (width <= height)
+                if ((float)width / imgSource.Width <= (float)height / imgSource.Height)
                 {
                     newWith = width;
                     newHeight = imgSource.Height / ((float)imgSource.Width / (float)width);
@@ -110,9 +110,9 @@ namespace Lorbelio.Base
                     newWith = imgSource.Width / ((float)imgSource.Height / (float)height);
                 }
             }
-            else if (imgSource.Height >= height && imgSource.Height >= imgSource.Width)
+            else if ((imgSource.Height >= height || imgSource.Width >= width) && imgSource.Height >= imgSource.Width)
             {
-                if (height <= width)
+                if ((float)height / imgSource.Height <= (float)width / imgSource.Width)
                 {
                     newHeight = height;
                     newWith = imgSource.Width / ((float)imgSource.Height / (float)height);
@@ -133,6 +133,7 @@ namespace Lorbelio.Base
             RectangleF region = new RectangleF((float)x, (float)y, newWith, newHeight);
             RectangleF region2 = new RectangleF(0, 0, imgSource.Width, imgSource.Height);
             DrawingThemeFromFile(imgSource, region, region2);
+            imgSource.Dispose();
         }
 
         /// <summary>
@@ -141,9 +142,10 @@ namespace Lorbelio.Base
         public void DrawingThemeFromFile(float newWidth,float newHeight)
         {
             System.Drawing.Image imgSource = System.Drawing.Image.FromFile(imgUrl);
-            RectangleF region = new RectangleF((float)x, (float)y, width, height);
-            RectangleF region2 = new RectangleF(0, 0, imgSource.Width * newWidth, imgSource.Width * newHeight);
+            RectangleF region = new RectangleF(x ?? 0, y ?? 0, width, height);
+            RectangleF region2 = new RectangleF(0, 0, imgSource.Width * newWidth, imgSource.Height * newHeight);
             DrawingThemeFromFile(imgSource, region, region2);
+            imgSource.Dispose();
         }
 
         /// <summary>
@@ -155,7 +157,9 @@ namespace Lorbelio.Base
             Graphics g = Graphics.FromImage(m_bitmap);
             g.Clear(Color.White);
             g.DrawImage(img, region, region2, GraphicsUnit.Pixel);
-            m_bitmap.Save(saveName, this.GetIageFormat(Path.GetExtension(imgUrl).ToLower()));
+            m_bitmap.Save(saveName, this.GetIageFormat(Path.GetExtension(saveName).ToLower()));
+            g.Dispose();
+            m_bitmap.Dispose();
         }
 
         /// <summary>
@@ -200,9 +204,9 @@ namespace Lorbelio.Base
 
             float newWith;
             float newHeight;
-            if (imgSource.Width >= width && imgSource.Width >= imgSource.Height)
+            if ((imgSource.Width >= width || imgSource.Height >= height) && imgSource.Width >= imgSource.Height)
             {
-                if (width <= height)
+                if ((float)width / imgSource.Width <= (float)height / imgSource.Height)
                 {
                     newWith = width;
                     newHeight = imgSource.Height / ((float)imgSource.Width / (float)width);
@@ -213,9 +217,9 @@ namespace Lorbelio.Base
                     newWith = imgSource.Width / ((float)imgSource.Height / (float)height);
                 }
             }
-            else if (imgSource.Height >= height && imgSource.Height >= imgSource.Width)
+            else if ((imgSource.Height >= height || imgSource.Width >= width) && imgSource.Height >= imgSource.Width)
             {
-                if (height <= width)
+                if ((float)height / imgSource.Height <= (float)width / imgSource.Width)
                 {
                     newHeight = height;
                     newWith = imgSource.Width / ((float)imgSource.Height / (float)height);
@@ -237,6 +241,9 @@ namespace Lorbelio.Base
             g.Clear(Color.White);
             g.DrawImage(imgSource, (width - newWith) / 2, (height - newHeight) / 2, newWith, newHeight);
             m_bitmap.Save(saveName, this.GetIageFormat(Path.GetExtension(saveName)));
+            g.Dispose();
+            m_bitmap.Dispose();
+            imgSource.Dispose();
         }
 
         private ImageFormat GetIageFormat(string type)

@@ -59,7 +59,7 @@ namespace Lorbelio.WebControls
             set { keyWorsds = value; }
         }
 
-        Status status = Status.runing;
+        volatile Status status = Status.runing;
 
         public Status WrokStatus
         {
@@ -116,6 +116,7 @@ namespace Lorbelio.WebControls
             
             // ThumbImage must hold a writable file path before this call.
             bit.Save(thumbImage, System.Drawing.Imaging.ImageFormat.Png);
+            bit.Dispose();
             wb.Dispose();
         }
 
@@ -133,7 +134,21 @@ namespace Lorbelio.WebControls
         void OnResponse(IAsyncResult ar)
         {
             HttpWebRequest req = (HttpWebRequest)ar.AsyncState;
-            HttpWebResponse res = (HttpWebResponse)req.EndGetResponse(ar);
+            HttpWebResponse res;
+            try
+            {
+                res = (HttpWebResponse)req.EndGetResponse(ar);
+            }
+            catch (WebException ex)
+            {
+                // An error status or a failed connection also finishes, with no html read.
+                if (ex.Response != null)
+                {
+                    ex.Response.Close();
+                }
+                status = Status.finish;
+                return;
+            }
 
             if (res.StatusCode == HttpStatusCode.OK)
             {
@@ -207,7 +222,7 @@ namespace Lorbelio.WebControls
             }
         }
         /// <summary>
-        /// A missing or ISO-8859-1 charset is decoded as GB2312.
+        /// A missing, unknown or ISO-8859-1 charset is decoded as GB2312.
         /// </summary>
         Encoding GetEncoding(string encodingString)
         {
@@ -223,7 +238,14 @@ namespace Lorbelio.WebControls
                     }
                 default:
                     {
-                        return Encoding.GetEncoding(encodingString);
+                        try
+                        {
+                            return Encoding.GetEncoding(encodingString);
+                        }
+                        catch (ArgumentException)
+                        {
+                            return Encoding.GetEncoding("GB2312");
+                        }
                     }
             }
         }
@@ -246,7 +268,9 @@ namespace Lorbelio.WebControls
 
             // Asks the browser's COM object for IViewObject so that it can paint into a GDI device
             // context.
-            Object o = Marshal.QueryInterface(Marshal.GetIUnknownForObject(pUnknown), ref UnsafeNativeMethods.IID_IViewObject, out ppvObject);
+            IntPtr iUnknown = Marshal.GetIUnknownForObject(pUnknown);
+            Object o = Marshal.QueryInterface(iUnknown, ref UnsafeNativeMethods.IID_IViewObject, out ppvObject);
+            Marshal.Release(iUnknown);
 
             try
             {

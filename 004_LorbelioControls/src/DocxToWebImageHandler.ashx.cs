@@ -42,6 +42,8 @@ namespace Lorbelio.Controls
           
             image.Save(context.Response.OutputStream,ImageFormat.Jpeg);
 
+            image.Dispose();
+
             package.Clsoe();
         }
     }

@@ -69,9 +69,9 @@ namespace Lorbelio.Controls
                 height = (int)(((float)iamge.Height / (float)iamge.Width) * width);
             }
             float tw, th;
-            if (iamge.Width >= width && iamge.Width >= iamge.Height)
+            if ((iamge.Width >= width || iamge.Height >= height) && iamge.Width >= iamge.Height)
             {
-                if (width <= height)
+                if ((float)width / iamge.Width <= (float)height / iamge.Height)
                 {
                     tw = width;
                     th = iamge.Height / ((float)iamge.Width / (float)width);
@@ -82,9 +82,9 @@ namespace Lorbelio.Controls
                     tw = iamge.Width / ((float)iamge.Height / (float)height);
                 }
             }
-            else if (iamge.Height >= height && iamge.Height >= iamge.Width)
+            else if ((iamge.Height >= height || iamge.Width >= width) && iamge.Height >= iamge.Width)
             {
-                if (height <= width)
+                if ((float)height / iamge.Height <= (float)width / iamge.Width)
                 {
                     th = height;
                     tw = iamge.Width / ((float)iamge.Height / (float)height);
@@ -104,7 +104,10 @@ namespace Lorbelio.Controls
             Graphics gd = Graphics.FromImage(bmp);
             gd.Clear(Color.White);
             gd.DrawImage(iamge, (width - tw) / 2, (height - th) / 2, tw, th);
-            bmp.Save(saveName, GetIageFormat(Path.GetExtension(imgUrl).ToLower()));
+            bmp.Save(saveName, GetIageFormat(Path.GetExtension(saveName).ToLower()));
+            gd.Dispose();
+            bmp.Dispose();
+            iamge.Dispose();
         }
 
         /// <summary>
@@ -124,9 +127,9 @@ namespace Lorbelio.Controls
                 height = (int)(((float)iamge.Height / (float)iamge.Width) * width);
             }
             float tw, th;
-            if (iamge.Width >= width && iamge.Width >= iamge.Height)
+            if ((iamge.Width >= width || iamge.Height >= height) && iamge.Width >= iamge.Height)
             {
-                if (width <= height)
+                if ((float)width / iamge.Width <= (float)height / iamge.Height)
                 {
                     tw = width;
                     th = iamge.Height / ((float)iamge.Width / (float)width);
@@ -137,9 +140,9 @@ namespace Lorbelio.Controls
                     tw = iamge.Width / ((float)iamge.Height / (float)height);
                 }
             }
-            else if (iamge.Height >= height && iamge.Height >= iamge.Width)
+            else if ((iamge.Height >= height || iamge.Width >= width) && iamge.Height >= iamge.Width)
             {
-                if (height <= width)
+                if ((float)height / iamge.Height <= (float)width / iamge.Width)
                 {
                     th = height;
                     tw = iamge.Width / ((float)iamge.Height / (float)height);
@@ -160,6 +163,9 @@ namespace Lorbelio.Controls
             gd.Clear(Color.White);
             gd.DrawImage(iamge, (width - tw) / 2, (height - th) / 2, tw, th);
             bmp.Save(saveName, GetIageFormat(Path.GetExtension(saveName)));
+            gd.Dispose();
+            bmp.Dispose();
+            iamge.Dispose();
         }
         #endregion
         /// <summary>

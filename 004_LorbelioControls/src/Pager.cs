@@ -33,7 +33,7 @@ namespace Lorbelio.Controls
        [Description("链接显示格式化字符串")]
         public string LinkTextStringFormat
         {
-            get { return "{0}"; }
+            get { return linkTextStringFormat; }
             set { linkTextStringFormat = value; }
         }
 
