@@ -48,6 +48,18 @@ namespace Lorbelio.Tests
             return saved;
         }
 
+        static string FromStream(Type getThumImages, string source, int width, int height, string extension)
+        {
+            string saved = Temp(extension);
+            dynamic thumbs = Activator.CreateInstance(getThumImages);
+            thumbs.Width = width;
+            thumbs.Height = height;
+            thumbs.SaveName = saved;
+            thumbs.ImgStream = File.OpenRead(source);
+            thumbs.DrawingThemeFromIoStream();
+            return saved;
+        }
+
         [Fact]
         public void FileIsFittedInsideTheBoxCentredOnWhite()
         {
@@ -63,14 +75,7 @@ namespace Lorbelio.Tests
         [InlineData(typeof(Lorbelio.Controls.GetThumImages))]
         public void StreamIsFittedAndSavedAsJpegForAnUnknownExtension(Type getThumImages)
         {
-            string saved = Temp(".thumb");
-            dynamic thumbs = Activator.CreateInstance(getThumImages);
-            thumbs.Width = 100;
-            thumbs.Height = 100;
-            thumbs.SaveName = saved;
-            thumbs.ImgStream = File.OpenRead(RedPicture(200, 100));
-            thumbs.DrawingThemeFromIoStream();
-            AssertFittedAndCentred(saved, ImageFormat.Jpeg);
+            AssertFittedAndCentred(FromStream(getThumImages, RedPicture(200, 100), 100, 100, ".thumb"), ImageFormat.Jpeg);
         }
 
         [Theory]
@@ -86,14 +91,7 @@ namespace Lorbelio.Tests
             {
                 Assert.True(thumb.GetPixel(10, 50).G > 200 && thumb.GetPixel(100, 95).G < 60);
             }
-            string saved = Temp(".png");
-            dynamic thumbs = Activator.CreateInstance(getThumImages);
-            thumbs.Width = 200;
-            thumbs.Height = 100;
-            thumbs.SaveName = saved;
-            thumbs.ImgStream = File.OpenRead(RedPicture(400, 100));
-            thumbs.DrawingThemeFromIoStream();
-            using (var thumb = new Bitmap(saved))
+            using (var thumb = new Bitmap(FromStream(getThumImages, RedPicture(400, 100), 200, 100, ".png")))
             {
                 Assert.True(thumb.GetPixel(100, 10).G > 200);
             }
