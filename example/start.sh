@@ -6,7 +6,7 @@ site="$(cd "$(dirname "$0")" && pwd)"
 PORT=${PORT:-8080}
 FASTCGI_PORT=${FASTCGI_PORT:-9000}
 mkdir -p "$site/bin"
-for project in "$site"/../00*/*.csproj; do
+for project in "$site"/../Lorbelio.*/*.csproj; do
     dotnet build "$project" -nologo -v q -clp:ErrorsOnly -nodeReuse:false
     cp "$(dirname "$project")/bin/Debug/net48/$(basename "$project" .csproj).dll" "$site/bin/"
 done
