@@ -95,19 +95,19 @@ namespace Lorbelio.Base
                 height = (int)(((float)imgSource.Height / (float)imgSource.Width) * width);
             }
 
-            float newWith;
+            float newWidth;
             float newHeight;
             if ((imgSource.Width >= width || imgSource.Height >= height) && imgSource.Width >= imgSource.Height)
             {
                 if ((float)width / imgSource.Width <= (float)height / imgSource.Height)
                 {
-                    newWith = width;
+                    newWidth = width;
                     newHeight = imgSource.Height / ((float)imgSource.Width / (float)width);
                 }
                 else
                 {
                     newHeight = height;
-                    newWith = imgSource.Width / ((float)imgSource.Height / (float)height);
+                    newWidth = imgSource.Width / ((float)imgSource.Height / (float)height);
                 }
             }
             else if ((imgSource.Height >= height || imgSource.Width >= width) && imgSource.Height >= imgSource.Width)
@@ -115,24 +115,24 @@ namespace Lorbelio.Base
                 if ((float)height / imgSource.Height <= (float)width / imgSource.Width)
                 {
                     newHeight = height;
-                    newWith = imgSource.Width / ((float)imgSource.Height / (float)height);
+                    newWidth = imgSource.Width / ((float)imgSource.Height / (float)height);
                 }
                 else
                 {
-                    newWith = width;
+                    newWidth = width;
                     newHeight = imgSource.Height / ((float)imgSource.Width / (float)width);
                 }
             }
             else
             {
                 newHeight = imgSource.Height;
-                newWith = imgSource.Width;
+                newWidth = imgSource.Width;
             }
-            x = x ?? (width - newWith) / 2;
+            x = x ?? (width - newWidth) / 2;
             y = y ?? (height - newHeight) / 2;
-            RectangleF region = new RectangleF((float)x, (float)y, newWith, newHeight);
-            RectangleF region2 = new RectangleF(0, 0, imgSource.Width, imgSource.Height);
-            DrawingThemeFromFile(imgSource, region, region2);
+            RectangleF region = new RectangleF((float)x, (float)y, newWidth, newHeight);
+            RectangleF sourceRegion = new RectangleF(0, 0, imgSource.Width, imgSource.Height);
+            DrawingThemeFromFile(imgSource, region, sourceRegion);
             imgSource.Dispose();
         }
 
@@ -143,21 +143,21 @@ namespace Lorbelio.Base
         {
             System.Drawing.Image imgSource = System.Drawing.Image.FromFile(imgUrl);
             RectangleF region = new RectangleF(x ?? 0, y ?? 0, width, height);
-            RectangleF region2 = new RectangleF(0, 0, imgSource.Width * newWidth, imgSource.Height * newHeight);
-            DrawingThemeFromFile(imgSource, region, region2);
+            RectangleF sourceRegion = new RectangleF(0, 0, imgSource.Width * newWidth, imgSource.Height * newHeight);
+            DrawingThemeFromFile(imgSource, region, sourceRegion);
             imgSource.Dispose();
         }
 
         /// <summary>
         /// 从文件生成缩略图
         /// </summary>
-        private void DrawingThemeFromFile(System.Drawing.Image img, RectangleF region, RectangleF region2)
+        private void DrawingThemeFromFile(System.Drawing.Image img, RectangleF region, RectangleF sourceRegion)
         {
             Bitmap m_bitmap = new Bitmap(width, height);
             Graphics g = Graphics.FromImage(m_bitmap);
             g.Clear(Color.White);
-            g.DrawImage(img, region, region2, GraphicsUnit.Pixel);
-            m_bitmap.Save(saveName, this.GetIageFormat(Path.GetExtension(saveName).ToLower()));
+            g.DrawImage(img, region, sourceRegion, GraphicsUnit.Pixel);
+            m_bitmap.Save(saveName, this.GetImageFormat(Path.GetExtension(saveName).ToLower()));
             g.Dispose();
             m_bitmap.Dispose();
         }
@@ -202,19 +202,19 @@ namespace Lorbelio.Base
                 height = (int)(((float)imgSource.Height / (float)imgSource.Width) * width);
             }
 
-            float newWith;
+            float newWidth;
             float newHeight;
             if ((imgSource.Width >= width || imgSource.Height >= height) && imgSource.Width >= imgSource.Height)
             {
                 if ((float)width / imgSource.Width <= (float)height / imgSource.Height)
                 {
-                    newWith = width;
+                    newWidth = width;
                     newHeight = imgSource.Height / ((float)imgSource.Width / (float)width);
                 }
                 else
                 {
                     newHeight = height;
-                    newWith = imgSource.Width / ((float)imgSource.Height / (float)height);
+                    newWidth = imgSource.Width / ((float)imgSource.Height / (float)height);
                 }
             }
             else if ((imgSource.Height >= height || imgSource.Width >= width) && imgSource.Height >= imgSource.Width)
@@ -222,52 +222,52 @@ namespace Lorbelio.Base
                 if ((float)height / imgSource.Height <= (float)width / imgSource.Width)
                 {
                     newHeight = height;
-                    newWith = imgSource.Width / ((float)imgSource.Height / (float)height);
+                    newWidth = imgSource.Width / ((float)imgSource.Height / (float)height);
                 }
                 else
                 {
-                    newWith = width;
+                    newWidth = width;
                     newHeight = imgSource.Height / ((float)imgSource.Width / (float)width);
                 }
             }
             else
             {
                 newHeight = imgSource.Height;
-                newWith = imgSource.Width;
+                newWidth = imgSource.Width;
             }
 
             Bitmap m_bitmap = new Bitmap(width, height);
             Graphics g = Graphics.FromImage(m_bitmap);
             g.Clear(Color.White);
-            g.DrawImage(imgSource, (width - newWith) / 2, (height - newHeight) / 2, newWith, newHeight);
-            m_bitmap.Save(saveName, this.GetIageFormat(Path.GetExtension(saveName)));
+            g.DrawImage(imgSource, (width - newWidth) / 2, (height - newHeight) / 2, newWidth, newHeight);
+            m_bitmap.Save(saveName, this.GetImageFormat(Path.GetExtension(saveName)));
             g.Dispose();
             m_bitmap.Dispose();
             imgSource.Dispose();
         }
 
-        private ImageFormat GetIageFormat(string type)
+        private ImageFormat GetImageFormat(string type)
         {
-            ImageFormat imgageFormat; ;
+            ImageFormat imageFormat; ;
             switch (type == null ? null : type.TrimStart('.').ToLower())
             {
                 case "bmp":
-                    imgageFormat = ImageFormat.Bmp;
+                    imageFormat = ImageFormat.Bmp;
                     break;
                 case "gif":
-                    imgageFormat = ImageFormat.Gif;
+                    imageFormat = ImageFormat.Gif;
                     break;
                 case "jpg":
-                    imgageFormat = ImageFormat.Jpeg;
+                    imageFormat = ImageFormat.Jpeg;
                     break;
                 case "png":
-                    imgageFormat = ImageFormat.Png;
+                    imageFormat = ImageFormat.Png;
                     break;
                 default:
-                    imgageFormat = ImageFormat.Jpeg;
+                    imageFormat = ImageFormat.Jpeg;
                     break;
             }
-            return imgageFormat;
+            return imageFormat;
         }
 
     }

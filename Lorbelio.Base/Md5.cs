@@ -34,9 +34,9 @@ namespace Lorbelio.Base
             byte[] buffer = System.Text.Encoding.Default.GetBytes(inputString);
             //执行md5加密
             MD5 md5 = MD5.Create();
-            byte[] ccB = md5.ComputeHash(buffer);
+            byte[] outputBytes = md5.ComputeHash(buffer);
 
-            return BitConverter.ToString(ccB).Replace("-", "");  
+            return BitConverter.ToString(outputBytes).Replace("-", "");  
         }
     }
 }

@@ -108,7 +108,7 @@ namespace Lorbelio.Base
                 count = packageBaseStream.Read(buffer, 0, size);
                 targetStream.Write(buffer, 0,count);
             } while (count > 0);
-            DisponseMemberVariable();
+            DisposeMemberVariable();
         }
 
 
@@ -134,7 +134,7 @@ namespace Lorbelio.Base
 
         public void Dispose()
         {
-            DisponseMemberVariable();
+            DisposeMemberVariable();
             package.Close();
             package = null;
         }
@@ -143,7 +143,7 @@ namespace Lorbelio.Base
 
 
         //清理现有的分配
-        private void DisponseMemberVariable()
+        private void DisposeMemberVariable()
         {
             packageBaseStream = null;
             targetStream = null;

@@ -57,57 +57,57 @@ namespace Lorbelio.Controls
         /// </summary>
         public void DrawingThemeFromFile()
         {
-            Image iamge = Image.FromFile(imgUrl);
+            Image image = Image.FromFile(imgUrl);
             if (width == 0 && height != 0)
             {
-                height = iamge.Height > height ? height : iamge.Height;
-                width = (int)(((float)iamge.Width / (float)iamge.Height) * height);
+                height = image.Height > height ? height : image.Height;
+                width = (int)(((float)image.Width / (float)image.Height) * height);
             }
             else if (height == 0 && width != 0)
             {
-                width = iamge.Width > width ? width : iamge.Width;
-                height = (int)(((float)iamge.Height / (float)iamge.Width) * width);
+                width = image.Width > width ? width : image.Width;
+                height = (int)(((float)image.Height / (float)image.Width) * width);
             }
             float tw, th;
-            if ((iamge.Width >= width || iamge.Height >= height) && iamge.Width >= iamge.Height)
+            if ((image.Width >= width || image.Height >= height) && image.Width >= image.Height)
             {
-                if ((float)width / iamge.Width <= (float)height / iamge.Height)
+                if ((float)width / image.Width <= (float)height / image.Height)
                 {
                     tw = width;
-                    th = iamge.Height / ((float)iamge.Width / (float)width);
+                    th = image.Height / ((float)image.Width / (float)width);
                 }
                 else
                 {
                     th = height;
-                    tw = iamge.Width / ((float)iamge.Height / (float)height);
+                    tw = image.Width / ((float)image.Height / (float)height);
                 }
             }
-            else if ((iamge.Height >= height || iamge.Width >= width) && iamge.Height >= iamge.Width)
+            else if ((image.Height >= height || image.Width >= width) && image.Height >= image.Width)
             {
-                if ((float)height / iamge.Height <= (float)width / iamge.Width)
+                if ((float)height / image.Height <= (float)width / image.Width)
                 {
                     th = height;
-                    tw = iamge.Width / ((float)iamge.Height / (float)height);
+                    tw = image.Width / ((float)image.Height / (float)height);
                 }
                 else
                 {
                     tw = width;
-                    th = iamge.Height / ((float)iamge.Width / (float)width);
+                    th = image.Height / ((float)image.Width / (float)width);
                 }
             }
             else
             {
-                th = iamge.Height;
-                tw = iamge.Width;
+                th = image.Height;
+                tw = image.Width;
             }
             Bitmap bmp = new Bitmap(width, height);
             Graphics gd = Graphics.FromImage(bmp);
             gd.Clear(Color.White);
-            gd.DrawImage(iamge, (width - tw) / 2, (height - th) / 2, tw, th);
-            bmp.Save(saveName, GetIageFormat(Path.GetExtension(saveName).ToLower()));
+            gd.DrawImage(image, (width - tw) / 2, (height - th) / 2, tw, th);
+            bmp.Save(saveName, GetImageFormat(Path.GetExtension(saveName).ToLower()));
             gd.Dispose();
             bmp.Dispose();
-            iamge.Dispose();
+            image.Dispose();
         }
 
         /// <summary>
@@ -115,57 +115,57 @@ namespace Lorbelio.Controls
         /// </summary>
         public void DrawingThemeFromIoStream()
         {
-            Image iamge = Image.FromStream(imgStream);
+            Image image = Image.FromStream(imgStream);
             if (width == 0 && height != 0)
             {
-                height = iamge.Height > height ? height : iamge.Height;
-                width = (int)(((float)iamge.Width / (float)iamge.Height) * height);
+                height = image.Height > height ? height : image.Height;
+                width = (int)(((float)image.Width / (float)image.Height) * height);
             }
             else if (height == 0 && width != 0)
             {
-                width = iamge.Width > width ? width : iamge.Width;
-                height = (int)(((float)iamge.Height / (float)iamge.Width) * width);
+                width = image.Width > width ? width : image.Width;
+                height = (int)(((float)image.Height / (float)image.Width) * width);
             }
             float tw, th;
-            if ((iamge.Width >= width || iamge.Height >= height) && iamge.Width >= iamge.Height)
+            if ((image.Width >= width || image.Height >= height) && image.Width >= image.Height)
             {
-                if ((float)width / iamge.Width <= (float)height / iamge.Height)
+                if ((float)width / image.Width <= (float)height / image.Height)
                 {
                     tw = width;
-                    th = iamge.Height / ((float)iamge.Width / (float)width);
+                    th = image.Height / ((float)image.Width / (float)width);
                 }
                 else
                 {
                     th = height;
-                    tw = iamge.Width / ((float)iamge.Height / (float)height);
+                    tw = image.Width / ((float)image.Height / (float)height);
                 }
             }
-            else if ((iamge.Height >= height || iamge.Width >= width) && iamge.Height >= iamge.Width)
+            else if ((image.Height >= height || image.Width >= width) && image.Height >= image.Width)
             {
-                if ((float)height / iamge.Height <= (float)width / iamge.Width)
+                if ((float)height / image.Height <= (float)width / image.Width)
                 {
                     th = height;
-                    tw = iamge.Width / ((float)iamge.Height / (float)height);
+                    tw = image.Width / ((float)image.Height / (float)height);
                 }
                 else
                 {
                     tw = width;
-                    th = iamge.Height / ((float)iamge.Width / (float)width);
+                    th = image.Height / ((float)image.Width / (float)width);
                 }
             }
             else
             {
-                th = iamge.Height;
-                tw = iamge.Width;
+                th = image.Height;
+                tw = image.Width;
             }
             Bitmap bmp = new Bitmap(width, height);
             Graphics gd = Graphics.FromImage(bmp);
             gd.Clear(Color.White);
-            gd.DrawImage(iamge, (width - tw) / 2, (height - th) / 2, tw, th);
-            bmp.Save(saveName, GetIageFormat(Path.GetExtension(saveName)));
+            gd.DrawImage(image, (width - tw) / 2, (height - th) / 2, tw, th);
+            bmp.Save(saveName, GetImageFormat(Path.GetExtension(saveName)));
             gd.Dispose();
             bmp.Dispose();
-            iamge.Dispose();
+            image.Dispose();
         }
         #endregion
         /// <summary>
@@ -173,7 +173,7 @@ namespace Lorbelio.Controls
         /// </summary>
         /// <param name="type"></param>
         /// <returns></returns>
-        private ImageFormat GetIageFormat(string type)
+        private ImageFormat GetImageFormat(string type)
         {
             switch (type == null ? null : type.TrimStart('.').ToLower())
             {

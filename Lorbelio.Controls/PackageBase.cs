@@ -111,7 +111,7 @@ namespace Lorbelio.Controls
                 targetStream.Write(buffer, 0, read);
             }
             while (read > 0);
-            DisponseMemberVariable();
+            DisposeMemberVariable();
         }
         /// <summary>
         /// 复制流
@@ -146,7 +146,7 @@ namespace Lorbelio.Controls
         /// </summary>
         public void Dispose()
         {
-            DisponseMemberVariable();
+            DisposeMemberVariable();
             package.Close();
             package = null;
         }
@@ -154,7 +154,7 @@ namespace Lorbelio.Controls
         /// <summary>
         /// 释放部分成员变量
         /// </summary>
-        private void DisponseMemberVariable()
+        private void DisposeMemberVariable()
         {
             packageBaseStream = null;
             targetStream = null;

@@ -85,40 +85,40 @@ namespace Lorbelio.Controls
             minPages = maxPages - 9 > 0 ? maxPages - 9 : 1;
 
             //第一页
-            HyperLink hyperlink = new HyperLink();
+            HyperLink first = new HyperLink();
 
-            hyperlink.Text = "第一页";
+            first.Text = "第一页";
 
-            hyperlink.NavigateUrl = string.Format(navigatorStringFormat, 1);
+            first.NavigateUrl = string.Format(navigatorStringFormat, 1);
 
-            this.Controls.Add(hyperlink);
+            this.Controls.Add(first);
 
             //显示区域页数
             for (int i = minPages; i <= maxPages; i++)
             {
-                HyperLink hyperlink1 = new HyperLink();
+                HyperLink pageLink = new HyperLink();
 
-                hyperlink1.Text = string.Format(linkTextStringFormat, i);
+                pageLink.Text = string.Format(linkTextStringFormat, i);
 
                 if (pageIndex == i)
                 {
-                    hyperlink1.Style.Add("color", "#FFFFFF");
-                    hyperlink1.Style.Add("background-color", "#0099FF");
+                    pageLink.Style.Add("color", "#FFFFFF");
+                    pageLink.Style.Add("background-color", "#0099FF");
                 }
 
-                hyperlink1.NavigateUrl = string.Format(navigatorStringFormat, i);
+                pageLink.NavigateUrl = string.Format(navigatorStringFormat, i);
 
-                this.Controls.Add(hyperlink1);
+                this.Controls.Add(pageLink);
 
             }
             //末页
-            HyperLink hyperlink2 = new HyperLink();
+            HyperLink last = new HyperLink();
 
-            hyperlink2.Text = "末页";
+            last.Text = "末页";
 
-            hyperlink2.NavigateUrl = string.Format(navigatorStringFormat, pageCount);
+            last.NavigateUrl = string.Format(navigatorStringFormat, pageCount);
 
-            this.Controls.Add(hyperlink2);
+            this.Controls.Add(last);
 
             this.ChildControlsCreated = true;
 

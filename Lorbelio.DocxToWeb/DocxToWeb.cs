@@ -52,8 +52,8 @@ namespace Lorbelio.DocxToWeb
                 XmlReader reader = XmlReader.Create(baseStream.GetPartStream(new Uri("/Word/Document.xml", UriKind.Relative)));
 
                 //准备Xsl格式化文件
-                var docxTransXlst = XElement.Load(currentContext.Server.MapPath(docxTrans));
-                var pictAttribute = from s in docxTransXlst.Elements("{http://www.w3.org/1999/XSL/Transform}template")
+                var docxTransXslt = XElement.Load(currentContext.Server.MapPath(docxTrans));
+                var pictAttribute = from s in docxTransXslt.Elements("{http://www.w3.org/1999/XSL/Transform}template")
                                     where s.Attribute("match").Value == "w:pict"
                                     select s;
 
@@ -64,7 +64,7 @@ namespace Lorbelio.DocxToWeb
                 imgAttribute.First().Add(new XElement("{http://www.w3.org/1999/XSL/Transform}value-of", new XAttribute("select", "v:shape/v:imagedata/@r:id")));
 
                 XslCompiledTransform trans = new XslCompiledTransform();
-                trans.Load(docxTransXlst.CreateReader());
+                trans.Load(docxTransXslt.CreateReader());
                 trans.Transform(reader, null,writer);
                 baseStream.Clsoe();
             }

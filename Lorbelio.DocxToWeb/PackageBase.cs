@@ -83,7 +83,7 @@ namespace Lorbelio.DocxToWeb
                 readerByteCount =tthddBaseStream.Read(buffer, 0, bufferSize);
                 targetStream.Write(buffer, (int)0, readerByteCount);
             } while (readerByteCount > 0 );
-            DisponseMemberVariable();
+            DisposeMemberVariable();
         }
 
         public void CopyStream(Stream sourceStream, Stream targetStream)
@@ -105,12 +105,12 @@ namespace Lorbelio.DocxToWeb
 
         public void Dispose()
         {
-            DisponseMemberVariable();
+            DisposeMemberVariable();
             package.Close();
             package = null;
         }
 
-        private void DisponseMemberVariable()
+        private void DisposeMemberVariable()
         {
             tthddBaseStream = null;
             targetStream = null;

@@ -52,13 +52,13 @@ namespace Lorbelio.WebControls
                                            where s.Attribute("match").Value == "w:pict"
                                            select s;
 
-                var attributQuery = from s in templateElementQuery.Descendants("{http://www.w3.org/1999/XSL/Transform}attribute")
+                var attributeQuery = from s in templateElementQuery.Descendants("{http://www.w3.org/1999/XSL/Transform}attribute")
                                     where s.Attribute("name").Value == "src"
                                     select s;
                 // The image src is rewritten to point at a page that serves the picture by
                 // document and relationship id; the id is added by the value-of below.
-                attributQuery.First().Value = string.Format("/DocxToWeb/DocxToWeb.aspx?Docx={0}&rId=", currentContext.Server.UrlEncode(docxDocument));
-                attributQuery.First().Add(new XElement("{http://www.w3.org/1999/XSL/Transform}value-of", new XAttribute("select", "v:shape/v:imagedata/@r:id")));
+                attributeQuery.First().Value = string.Format("/DocxToWeb/DocxToWeb.aspx?Docx={0}&rId=", currentContext.Server.UrlEncode(docxDocument));
+                attributeQuery.First().Add(new XElement("{http://www.w3.org/1999/XSL/Transform}value-of", new XAttribute("select", "v:shape/v:imagedata/@r:id")));
                 XslCompiledTransform xslt = new XslCompiledTransform();
                 xslt.Load(xsltLoader.CreateReader());
                 // The transform output goes straight to the response writer.

@@ -47,16 +47,16 @@ namespace Lorbelio.WebControls
             }
             set { description = value; }
         }
-        string keyWorsds;
+        string keyWords;
 
         public string KeyWords
         {
             get
             {
                 MatchKeyWords();
-                return keyWorsds;
+                return keyWords;
             }
-            set { keyWorsds = value; }
+            set { keyWords = value; }
         }
 
         volatile Status status = Status.runing;
@@ -178,10 +178,10 @@ namespace Lorbelio.WebControls
                 Regex reg = new Regex(@"(<title>)([\S\s]+?)(</title>)", RegexOptions.IgnoreCase | RegexOptions.Multiline | RegexOptions.IgnorePatternWhitespace);
                 // Split with capture groups gives text before, the opening tag, the content and
                 // then the closing tag, so the content sits at index 2.
-                string[] rwr = reg.Split(html);
-                if (rwr.Length >= 2)
+                string[] parts = reg.Split(html);
+                if (parts.Length >= 2)
                 {
-                    title = rwr[2].Trim();
+                    title = parts[2].Trim();
                 }
                 else
                 {
@@ -194,10 +194,10 @@ namespace Lorbelio.WebControls
             if (html != null)
             {
                 Regex reg = new Regex(@"(<meta\s+name[=\s'""]+description[\s""']+\s+content[=\s""']+)([\s\S]+?)([\s'""/]+>)", RegexOptions.IgnoreCase | RegexOptions.Multiline | RegexOptions.IgnorePatternWhitespace);
-                string[] rwr = reg.Split(html);
-                if (rwr.Length >= 2)
+                string[] parts = reg.Split(html);
+                if (parts.Length >= 2)
                 {
-                    description = rwr[2].Trim();
+                    description = parts[2].Trim();
                 }
                 else
                 {
@@ -210,14 +210,14 @@ namespace Lorbelio.WebControls
             if (html != null)
             {
                 Regex reg = new Regex(@"(<meta\s+name[=\s'""]+keywords[\s""']+\s+content[=\s""']+)([\s\S]+?)([\s""'/]+>)", RegexOptions.IgnoreCase | RegexOptions.Multiline | RegexOptions.IgnorePatternWhitespace);
-                string[] rwr = reg.Split(html);
-                if (rwr.Length >= 2)
+                string[] parts = reg.Split(html);
+                if (parts.Length >= 2)
                 {
-                    keyWorsds = rwr[2].Trim();
+                    keyWords = parts[2].Trim();
                 }
                 else
                 {
-                    keyWorsds = "......";
+                    keyWords = "......";
                 }
             }
         }
