@@ -248,7 +248,7 @@ namespace Lorbelio.Base
 
         private ImageFormat GetImageFormat(string type)
         {
-            ImageFormat imageFormat; ;
+            ImageFormat imageFormat;
             switch (type == null ? null : type.TrimStart('.').ToLower())
             {
                 case "bmp":

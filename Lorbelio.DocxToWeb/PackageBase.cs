@@ -81,7 +81,7 @@ namespace Lorbelio.DocxToWeb
             do
             {
                 readerByteCount =tthddBaseStream.Read(buffer, 0, bufferSize);
-                targetStream.Write(buffer, (int)0, readerByteCount);
+                targetStream.Write(buffer, 0, readerByteCount);
             } while (readerByteCount > 0 );
             DisposeMemberVariable();
         }

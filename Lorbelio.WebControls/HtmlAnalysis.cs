@@ -128,7 +128,7 @@ namespace Lorbelio.WebControls
             HttpWebRequest req = (HttpWebRequest)WebRequest.Create(requestUrl);
             req.AllowAutoRedirect = true;
             req.UserAgent = "Mozilla/4.0 (compatible; MSIE 7.0; Windows NT 5.1; .NET CLR 2.0.50727; .NET CLR 3.0.04506.648; .NET CLR 3.5.21022; .NET CLR 3.5.30428; .NET CLR 3.0.4506.2152; .NET CLR 3.5.30729)";
-            IAsyncResult IAR = req.BeginGetResponse(new AsyncCallback(OnResponse), req);
+            req.BeginGetResponse(new AsyncCallback(OnResponse), req);
         }
 
         void OnResponse(IAsyncResult ar)
@@ -269,7 +269,7 @@ namespace Lorbelio.WebControls
             // Asks the browser's COM object for IViewObject so that it can paint into a GDI device
             // context.
             IntPtr iUnknown = Marshal.GetIUnknownForObject(pUnknown);
-            Object o = Marshal.QueryInterface(iUnknown, ref UnsafeNativeMethods.IID_IViewObject, out ppvObject);
+            Marshal.QueryInterface(iUnknown, ref UnsafeNativeMethods.IID_IViewObject, out ppvObject);
             Marshal.Release(iUnknown);
 
             try
@@ -279,9 +279,9 @@ namespace Lorbelio.WebControls
                 // Draws the content aspect of the page into the bitmap's HDC over the given
                 // rectangle.
                 pViewObject.Draw(
-                    1, /*DVASPECT.DVASPECT_CONTENT*/
+                    (int)System.Runtime.InteropServices.ComTypes.DVASPECT.DVASPECT_CONTENT,
                     -1,
-                    (IntPtr)0,
+                    IntPtr.Zero,
                     null,
                     IntPtr.Zero,
                     g.GetHdc(),

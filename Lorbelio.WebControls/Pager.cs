@@ -164,15 +164,14 @@ namespace Lorbelio.WebControls
             {
                 if (IsEnabled)
                 {
-                    string str2 = navigateUrl;
                     // The false argument writes the URL without attribute encoding.
-                    writer.AddAttribute("href", str2, false);
+                    writer.AddAttribute("href", navigateUrl, false);
                 }
             }
-            navigateUrl = Target;
-            if (navigateUrl.Length > 0)
+            string target = Target;
+            if (target.Length > 0)
             {
-                writer.AddAttribute(HtmlTextWriterAttribute.Target, navigateUrl);
+                writer.AddAttribute(HtmlTextWriterAttribute.Target, target);
             }
             base.AddAttributesToRender(writer);
         }
